@@ -14,7 +14,7 @@ public class Ball : MonoBehaviour
     private void FixedUpdate()
     {
         // Outside play the ball is not driven here and cannot be reported.
-        if (GameController.instance.gameState == GameState.Play)
+        if (GameController.instance.gameState == GameState.GAME)
         {
             _rigidbody.velocity = new Vector3(0, 0, -BALL_SPEED);
             // Past z = -3 the miss is reported every physics step until the ball leaves play.
@@ -27,7 +27,7 @@ public class Ball : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.tag == "score" && GameController.instance.gameState == GameState.Play)
+        if (other.tag == "score" && GameController.instance.gameState == GameState.GAME)
         {
             LevelManager.instance.aBallCollected(this);
         }
