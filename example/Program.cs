@@ -21,38 +21,36 @@ public class Scene
         return o;
     }
 
-    static T Add<T>(GameObject o) where T : Component, new() => o.AddComponent<T>();
-
     /// <summary>Every field is set before any object is activated, since LevelManager.Awake reads its prefab.</summary>
     public static Scene Load()
     {
         Engine.NewWorld();
         Scene s = new Scene();
         GameObject[] objects = { Hidden(), Hidden(), Hidden(), Hidden() };
-        s.game = Add<GameController>(objects[0]);
+        s.game = objects[0].AddComponent<GameController>();
         s.game.startPanel = new GameObject();
         s.game.successPanel = Hidden();
         s.game.failPanel = Hidden();
         s.game.scorePanel = Hidden();
-        s.game.targetText = Add<Text>(s.game.scorePanel);
-        s.game.collectedText = Add<Text>(s.game.scorePanel);
-        s.game.progressBarImage = Add<Image>(s.game.scorePanel);
-        s.game.levelText = Add<Text>(s.game.startPanel);
+        s.game.targetText = s.game.scorePanel.AddComponent<Text>();
+        s.game.collectedText = s.game.scorePanel.AddComponent<Text>();
+        s.game.progressBarImage = s.game.scorePanel.AddComponent<Image>();
+        s.game.levelText = s.game.startPanel.AddComponent<Text>();
 
         GameObject ball = Hidden();
         ball.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
-        Add<Rigidbody>(ball);
-        Add<Collider>(ball);
-        s.level = Add<LevelManager>(objects[1]);
-        s.level.ballPrefab = Add<Ball>(ball);
+        ball.AddComponent<Rigidbody>();
+        ball.AddComponent<Collider>();
+        s.level = objects[1].AddComponent<LevelManager>();
+        s.level.ballPrefab = ball.AddComponent<Ball>();
 
         // The basket's trigger covers x 0.5 - 1.75 - 0.5 to 3 - 1.75 + 0.5, the balls' range.
         objects[2].tag = "score";
-        Add<Collider>(objects[2]).center = new Vector3(-1.75f, 0, 0);
-        s.player = Add<PlayerController>(objects[2]);
+        objects[2].AddComponent<Collider>().center = new Vector3(-1.75f, 0, 0);
+        s.player = objects[2].AddComponent<PlayerController>();
         s.player.fakeChilList = Enumerable.Range(0, 10).Select(i => Hidden()).ToList();
 
-        s.ads = Add<AdManager>(objects[3]);
+        s.ads = objects[3].AddComponent<AdManager>();
         foreach (GameObject o in objects)
         {
             o.SetActive(true);

@@ -109,14 +109,13 @@ namespace UnityEngine
     {
         public Vector3 center, size = new Vector3(1, 1, 1);
 
-        internal bool Overlaps(Collider other)
-        {
-            Vector3 a = Vector3.Scale(center, transform.localScale) + transform.position, aSize = Vector3.Scale(size, transform.localScale);
-            Vector3 b = Vector3.Scale(other.center, other.transform.localScale) + other.transform.position, bSize = Vector3.Scale(other.size, other.transform.localScale);
-            return Math.Abs(a.x - b.x) * 2 < Math.Abs(aSize.x) + Math.Abs(bSize.x)
-                && Math.Abs(a.y - b.y) * 2 < Math.Abs(aSize.y) + Math.Abs(bSize.y)
-                && Math.Abs(a.z - b.z) * 2 < Math.Abs(aSize.z) + Math.Abs(bSize.z);
-        }
+        Vector3 Centre => Vector3.Scale(center, transform.localScale) + transform.position;
+        Vector3 Size => Vector3.Scale(size, transform.localScale);
+
+        internal bool Overlaps(Collider o) =>
+            Near(Centre.x - o.Centre.x, Size.x + o.Size.x) && Near(Centre.y - o.Centre.y, Size.y + o.Size.y) && Near(Centre.z - o.Centre.z, Size.z + o.Size.z);
+
+        static bool Near(float distance, float sizes) => Math.Abs(distance) * 2 < sizes;
     }
 
     /// <summary>Kept in a small text file in the working folder, so that a second start remembers them.</summary>

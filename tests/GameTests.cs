@@ -103,9 +103,10 @@ public class GameTests
     public void CatchCountsTheBallAndOpensTheFakeBallAtCollectedModuloCount()
     {
         StartGame();
-        int count = Balls.Length;
+        int count = Balls.Length, target = Target;
+        Place(1, 1.5f, -3.5f);
         Place(1, 0, 0.4f);
-        Assert.Equal((1, count - 1), (Collected, Balls.Length));
+        Assert.Equal((1, count - 2, target), (Collected, Balls.Length, Target));
         Assert.Equal(1f / Target, s.game.progressBarImage.fillAmount);
         Assert.Equal(new[] { false, true }, s.player.fakeChilList.Take(2).Select(f => f.activeSelf));
         Place(9, 0, 0.4f);
@@ -147,6 +148,7 @@ public class GameTests
         Assert.Equal(2, PlayerPrefs.GetInt("LEVEL", 1));
         Assert.True(s.game.startPanel.activeSelf);
         Assert.NotEmpty(Balls);
+        Assert.All(s.player.fakeChilList, f => Assert.False(f.activeSelf));
         Assert.Equal(1, Logged("Try showing Ad"));
     }
 
