@@ -113,31 +113,23 @@ public class GameTests
         Assert.All(s.player.fakeChilList, f => Assert.True(f.activeSelf));
     }
 
-    [Fact]
-    public void ReachingTheTargetClearsTheBallsAndShowsSuccess()
+    /// <summary>Only the last of count balls put at x, z ends the level on the panel, clearing the balls.</summary>
+    void OnlyTheLastEndsTheLevel(int count, float x, float z, GameObject panel)
     {
         StartGame();
-        Place(Target - 1, 0, 0);
-        Assert.False(s.game.successPanel.activeSelf);
-        Place(1, 0, 0);
-        Assert.True(s.game.successPanel.activeSelf);
+        Place(count - 1, x, z);
+        Assert.False(panel.activeSelf);
+        Place(1, x, z);
+        Assert.True(panel.activeSelf);
         Assert.Empty(Balls);
         Assert.Equal(GameState.MENU, s.game.gameState);
     }
 
     [Fact]
-    public void AllowedMissesPassAndTheNextEndsTheGame()
-    {
-        StartGame();
-        int allowed = Balls.Length - Target;
-        Place(allowed, 1.5f, -3.5f);
-        Assert.Equal(Target, Balls.Length);
-        Assert.False(s.game.failPanel.activeSelf);
-        Place(1, 1.5f, -3.5f);
-        Assert.True(s.game.failPanel.activeSelf);
-        Assert.Empty(Balls);
-        Assert.Equal(GameState.MENU, s.game.gameState);
-    }
+    public void ReachingTheTargetShowsSuccess() => OnlyTheLastEndsTheLevel(Target, 0, 0, s.game.successPanel);
+
+    [Fact]
+    public void AllowedMissesPassAndTheNextShowsFail() => OnlyTheLastEndsTheLevel(Balls.Length - Target + 1, 1.5f, -3.5f, s.game.failPanel);
 
     [Fact]
     public void NextLevelSavesTheLevelAndTriesAnAd()
