@@ -180,7 +180,7 @@ namespace UnityEngine
     /// </summary>
     public static class Engine
     {
-        public const float FixedStep = 0.02f;
+        const float FixedStep = 0.02f;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<(MonoBehaviour target, string method, double at)> invokes = new List<(MonoBehaviour, string, double)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
@@ -224,7 +224,7 @@ namespace UnityEngine
         {
             List<Rigidbody> bodies = All<Rigidbody>();
             List<Collider> colliders = All<Collider>();
-            foreach (Rigidbody body in bodies.Where(b => b.Live))
+            foreach (Rigidbody body in bodies)
             {
                 body.transform.position += body.velocity * FixedStep;
             }
