@@ -112,8 +112,11 @@ namespace UnityEngine
         Vector3 Centre => Vector3.Scale(center, transform.localScale) + transform.position;
         Vector3 Size => Vector3.Scale(size, transform.localScale);
 
-        internal bool Overlaps(Collider o) =>
-            Near(Centre.x - o.Centre.x, Size.x + o.Size.x) && Near(Centre.y - o.Centre.y, Size.y + o.Size.y) && Near(Centre.z - o.Centre.z, Size.z + o.Size.z);
+        internal bool Overlaps(Collider o)
+        {
+            Vector3 a = Centre, b = o.Centre, sizes = Size + o.Size;
+            return Near(a.x - b.x, sizes.x) && Near(a.y - b.y, sizes.y) && Near(a.z - b.z, sizes.z);
+        }
 
         static bool Near(float distance, float sizes) => Math.Abs(distance) * 2 < sizes;
     }
