@@ -71,8 +71,7 @@ public class LevelManager : MonoBehaviour {
         // This uses the saved copy because NUMBER_OF_ALLOWED_MISS counts down on each miss. The
         // target stays fixed for the whole level.
         int targetValue = NUMBER_OF_GENERATED_BALL - PREVIOUS_NUMBER_OF_ALLOWED_MISS;
-        int collectedValu = NUMBER_OF_COLLECTED_BALL;
-        GameController.instance.updateScoreTable(targetValue, collectedValu);
+        GameController.instance.updateScoreTable(targetValue, NUMBER_OF_COLLECTED_BALL);
     }
 
     public void aBallMissed(Ball ball)//When a ball hits the lower wall it is referenced to this ball and it is destroyed.
